@@ -1,0 +1,5 @@
+using System.Data.SQLite;
+
+namespace sybeTec_Classes
+{
+}

@@ -1,0 +1,8 @@
+#region
+
+
+#endregion
+
+namespace sybeTec_Classes
+{
+}
