@@ -3,28 +3,6 @@ using System;
 namespace sybeTec_Classes
 {
     /// <summary>
-    /// Тип инф базы 1с
-    /// </summary>
-    public enum eIBTypes
-    {
-        ft1c,
-        ft1cDoc
-    }
-
-    /// <summary>
-    /// Перечисление версий 1С
-    /// </summary>
-    public enum eVersions
-    {
-        Vlast,
-        V2016,
-        V2014,
-        V2013,
-        V2012,
-        Vcustom
-    }
-
-    /// <summary>
     /// Параметры инф базы для 1С
     /// </summary>
     [Serializable]

@@ -45,10 +45,10 @@ namespace sybeTec_Classes
 
             cBotParams BotParams = null;
             var ParamsFileFullPath = Path.Combine(pParamsPath, clsStat.ParamsFileName);
+            Directory.CreateDirectory($"{pParamsPath}ProcParams");
             try
             {
                 BotParams = (cBotParams)DeSerialize(ParamsFileFullPath);
-                BotParams.ParamsPath = pParamsPath;
             }
             catch (Exception)
             {
@@ -59,7 +59,7 @@ namespace sybeTec_Classes
                 BotParams = new cBotParams();
                 BotParams.CountButtonsInRow = 3;
             }
-            
+            BotParams.ParamsPath = pParamsPath;
             BotParams.Lic = KeyToLic(BotParams.Key);
             BotParams.CountButtonsInRow = Math.Max(BotParams.CountButtonsInRow, 1);
             if(BotParams.ReportsCol == null)

@@ -280,14 +280,14 @@ namespace sybeTec_BotSvc
 
             switch (rep.ReportType)
             {
-                case eReportTypes.eSimpleReport:
+                case eReportTypes.Simple:
                     repmenu = GetReportMenu0(sCommand);
                     break;
-                case eReportTypes.eDateReport:
+                case eReportTypes.Date:
                     repmenu = GetReportMenu1(sCommand);
                     InfoText = $"Выберите дату:";
                     break;
-                case eReportTypes.ePeriodReport:
+                case eReportTypes.Period:
                     repmenu = GetReportMenu2(sCommand);
                     InfoText = $"Выберите период:";
                     break;
@@ -332,7 +332,7 @@ namespace sybeTec_BotSvc
                     else
                     {
                         string oFile = "", oName = "", capt = "";
-                        if (clsStat.CreateRep2(ref capt, ref oName,ref oFile, rep, CommParams, UserTemp, repID, ref p, BotParams))
+                        if (clsStat.CreateRep2(out capt, out oName,out oFile, rep, CommParams, UserTemp, repID, out p, BotParams))
                         {
                             await Bot.SendChatActionAsync(chatID, ChatAction.UploadDocument);
                             using (var fileDoc = new FileStream(oFile, FileMode.Open, System.IO.FileAccess.Read, FileShare.Read))
@@ -364,13 +364,13 @@ namespace sybeTec_BotSvc
             bool bProcFinish = false;
             bool Result = false;
             string p = "";
-            if (req.InfoBase.IBType == eIBTypes.eLGD)
+            if (req.InfoBase.IBType == eIBTypes.logdb)
             {
-                Result = clsStat.ProcessRequestToLGD(ref Vals,req, ref p, ref bProcFinish);
+                Result = clsStat.ProcessRequestToLGD(out Vals,req, out p, out bProcFinish);
             }
             else
             {
-                Result = clsStat.ProcessRequestTo1CD(ref Vals, req, ref p, ref bProcFinish);
+                Result = clsStat.ProcessRequestTo1CD(out Vals, req, out p, out bProcFinish);
             }
 
             foreach (cTUser user in Recivers)
@@ -416,13 +416,13 @@ namespace sybeTec_BotSvc
             .Intersect(Roles).Any()); //Пользователи из отчета, учитываем права
             switch (task.ActionType)
             {
-                case eTaskActionType.Report:
+                case eTaskActionType.ProcReport:
                     ReportExec(UsersList , (cRep)task.ActionObject, new string[] {
                     "RE","",
                     string.Format("{0}000000", DateTime.Now.ToString("yyyyMMdd")),
                     string.Format("{0}235959", DateTime.Now.ToString("yyyyMMdd")) });
                     break;
-                case eTaskActionType.Request:
+                case eTaskActionType.ProcRequest:
                     RequestExec(UsersList, (cReq)task.ActionObject);
                     break;
             }
