@@ -30,6 +30,11 @@ namespace sybeTec_Classes
         public int CountButtonsInRow { get; set; }
 
         /// <summary>
+        /// id пользователя, от имени которого формируется тестовый отчет
+        /// </summary>
+        public Int64 TestUserID { get; set; }
+
+        /// <summary>
         /// Данные пользователя лицензии
         /// </summary>
         public cUserInfo UserInfo { get; set; }

@@ -149,11 +149,11 @@ namespace galviTor
                         InfoBase1.UID = uid;
                         if (InfoBase1.LocalPath != "")
                         {
-                            InfoBase1.IBType = eIBTypes.File;
+                            InfoBase1.IBType = eIBTypes.local;
                         }
                         else
                         {
-                            InfoBase1.IBType = eIBTypes.Serv;
+                            InfoBase1.IBType = eIBTypes.server;
                         }
 
                         if (P1.Contains("Version=8.2"))
@@ -203,7 +203,7 @@ namespace galviTor
         {
           if(lbInfoBases.SelectedItem == null){ return; }
           
-          if ((lbInfoBases.SelectedItem as cInfoBase).IBType == eIBTypes.Serv)
+          if ((lbInfoBases.SelectedItem as cInfoBase).IBType == eIBTypes.server)
           { ib_row7.Height = new GridLength(0.0);
             ib_row8.Height = GridLength.Auto;
             ib_row9.Height = GridLength.Auto;
@@ -213,7 +213,7 @@ namespace galviTor
             ib_row8.Height = new GridLength(0.0);
             ib_row9.Height = new GridLength(0.0);
           }
-          if ((lbInfoBases.SelectedItem as cInfoBase).IBType == eIBTypes.Web)
+          if ((lbInfoBases.SelectedItem as cInfoBase).IBType == eIBTypes.logdb)
           {  ib_row2.Height = new GridLength(0.0);
              ib_row3.Height = new GridLength(0.0);
              ib_row4.Height = new GridLength(0.0);

@@ -47,7 +47,7 @@ namespace galviTor
 
             cLicRequest LicRequest = new cLicRequest()
             {
-                LicProg = eLicProgs.TrialBot,
+                LicProg = eLicProgs.sybeTec,
                         PublicKey = PublicKey,
                         RequestDate = System.DateTime.Now,
                         UserInfo = UserInfo

@@ -35,12 +35,12 @@ namespace galviTor
 
             switch ((this.lbReports.SelectedItem as cRep).ReportType)
             {
-                case eReportTypes.SKDExcel:
+                case eReportTypes.Period:
                     this.rep_row8.Height = new System.Windows.GridLength(0);
                     this.rep_row9.Height = System.Windows.GridLength.Auto;
                     this.rep_row10.Height = System.Windows.GridLength.Auto;
                     break;
-                case eReportTypes.SKDHTML:
+                case eReportTypes.Date:
                     this.rep_row8.Height = System.Windows.GridLength.Auto;
                     this.rep_row9.Height = new System.Windows.GridLength(0);
                     this.rep_row10.Height = new System.Windows.GridLength(0);
@@ -78,7 +78,7 @@ namespace galviTor
 
                 rep.InfoBase = this.BotParams.InfoBasesCol.FirstOrDefault(ib => ib.UID == rep.InfoBaseUID);
 
-                if (rep.InfoBase.IBType == eIBTypes.LGF)
+                if (rep.InfoBase.IBType == eIBTypes.logdb)
                 {
                     System.Windows.MessageBox.Show("Выбрана не корректная база. Отчеты формируются только в базах 1с!");
                     rep.InfoBase = null;
@@ -113,7 +113,7 @@ namespace galviTor
                 int RepIdx = this.BotParams.ReportsCol.IndexOf(rep);
                 string[] ParamArray = String.Format("RE#{0}#{1}#{2}", RepIdx, System.DateTime.Now.AddDays(-1).ToString("yyyyMMdd"), DateTime.Now.ToString("yyyyMMdd")).Split('#');
 
-                var rrr = clsStat.CreateRep2(out pFilePath, out pFileName, out pFilaFullName, rep, ParamArray, this.BotParams.UsersCol.FirstOrDefault(u => u.ID == this.BotParams.TestUserID), RepIdx, out pError, this.BotParams);
+                var rrr = clsStat.CreateRep2(out pFilePath, out pFileName, out pFilaFullName, rep, ParamArray, this.BotParams.UsersCol.FirstOrDefault(u => u.id == this.BotParams.TestUserID), RepIdx, out pError, this.BotParams);
 
                 string ss = "";
                 string ss2 = "";

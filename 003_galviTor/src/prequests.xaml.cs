@@ -60,7 +60,7 @@ namespace galviTor
 
                     req.InfoBase = this.BotParams.InfoBasesCol.FirstOrDefault(ib => ib.UID == req.InfoBaseUID);
 
-                    if (req.InfoBase.IBType == eIBTypes.LGF)
+                    if (req.InfoBase.IBType == eIBTypes.logdb)
                     {
                         tblockSyntax.Text = "синтаксис SQLite";
                     }
@@ -84,7 +84,7 @@ namespace galviTor
             bool r = false;
             string pError = "";
 
-            if (req.InfoBase.IBType == eIBTypes.LGF)
+            if (req.InfoBase.IBType == eIBTypes.logdb)
             {
                 r = clsStat.ProcessRequestToLGD(out resr, req, out pError, out pIsEmpty);
             }
@@ -111,7 +111,7 @@ namespace galviTor
                 {
                     req.ProcParams.ProcDate = System.DateTime.Now;
                     req.ProcParams.ResultArgs = resr;
-                    req.ProcParams.Serialize(string.Format("{0}ProcParams\\{1}", this.BotParams.ParamsPath, req.UID.ToString()));
+                    clsStat.Serialize(req.ProcParams, string.Format("{0}ProcParams\\{1}", this.BotParams.ParamsPath, req.UID.ToString()));
                     data = string.Format(req.ResultTemplate, resr); ;
                 }
 

@@ -53,10 +53,10 @@ namespace galviTor
 
             switch ((this.lbTasks.SelectedItem as cTask).ActionType)
             {
-                case eTaskActionType.ReportMailing:
+                case eTaskActionType.ProcReport:
                     cbTaskAction.ItemsSource = this.BotParams.ReportsCol;
                     break;
-                case eTaskActionType.RequestMailing:
+                case eTaskActionType.ProcRequest:
                     cbTaskAction.ItemsSource = this.BotParams.RequestsCol;
                     break;
                 default:
@@ -75,10 +75,10 @@ namespace galviTor
 
             switch (pTask.ActionType)
             {
-                case eTaskActionType.ReportMailing:
+                case eTaskActionType.ProcReport:
                     pTask.ActionObject = this.BotParams.ReportsCol.FirstOrDefault(r => r.UID == pTask.ActionUID);
                     break;
-                case eTaskActionType.RequestMailing:
+                case eTaskActionType.ProcRequest:
                     pTask.ActionObject = this.BotParams.RequestsCol.FirstOrDefault(r => r.UID == pTask.ActionUID);
                     break;
                 default:
