@@ -457,7 +457,7 @@ namespace sybeTec_Classes
                     if (reader.Read())
                     {
                         if (req.EmtyResultMarker != 0)
-                            EmptyResult = reader[(byte)req.EmtyResultMarker] is System.DBNull;
+                            EmptyResult = reader[(byte)req.EmtyResultMarker - 1] is System.DBNull;
                         int iUB = Math.Min(Args.Length, reader.FieldCount);
 
 

@@ -65,6 +65,7 @@ namespace sybeTec_BotSvc
             timer.Elapsed += ShadeManProc;
             timer.AutoReset = true;
             timer.Enabled = true;
+            Bot.StartReceiving();
         }
 
         #region Обработчики Telegram
