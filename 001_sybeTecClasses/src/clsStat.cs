@@ -246,7 +246,7 @@ namespace sybeTec_Classes
 
             try
             {
-                Com1CEnter = Activator.CreateInstance(Type.GetTypeFromProgID(pInfoBase.AddInName));
+                Com1CEnter = Activator.CreateInstance(Type.GetType(pInfoBase.AddInName) ?? Type.GetTypeFromProgID(pInfoBase.AddInName));
             }
             catch
             {
