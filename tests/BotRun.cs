@@ -21,8 +21,10 @@ namespace sybeTec.Tests
             return Params;
         }
 
-        /// <summary>Сохраняет настройки в dir, запускает бота, подает строки ввода и ждет, пока в выводе не появится expected</summary>
-        public static string Run(cBotParams Params, string dir, string expected, params string[] input)
+        public static string Run(cBotParams Params, string dir, string expected, params string[] input) => Run(Params, dir, expected, TimeSpan.Zero, input);
+
+        /// <summary>Сохраняет настройки в dir, запускает бота, подает строки ввода, ждет, пока в выводе не появится expected, и еще settle</summary>
+        public static string Run(cBotParams Params, string dir, string expected, TimeSpan settle, params string[] input)
         {
             clsStat.PrepareToSaveParams(Params);
             clsStat.Serialize(Params, Path.Combine(dir, clsStat.ParamsFileName));
@@ -38,6 +40,7 @@ namespace sybeTec.Tests
                 var watch = Stopwatch.StartNew();
                 while (!output.ToString().Contains(expected) && watch.Elapsed.TotalSeconds < 20)
                     Thread.Sleep(50);
+                Thread.Sleep(settle);
                 return output.ToString();
             }
             finally

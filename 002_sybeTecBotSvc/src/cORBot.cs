@@ -420,7 +420,7 @@ namespace sybeTec_BotSvc
                 case eTaskActionType.ProcReport:
                     ReportExec(UsersList , (cRep)task.ActionObject, new string[] {
                     "RE","",
-                    string.Format("{0}000000", DateTime.Now.ToString("yyyyMMdd")),
+                    DateTime.Now.ToString("yyyyMMdd"),
                     string.Format("{0}235959", DateTime.Now.ToString("yyyyMMdd")) });
                     break;
                 case eTaskActionType.ProcRequest:
@@ -632,7 +632,7 @@ namespace sybeTec_BotSvc
             TimeSpan tsTemp;
             foreach (cTask task in TasksList)
             {
-                if (task.WeekShedule[(int)TimeNow.DayOfWeek] && (task.tsStart <= TimeNow.TimeOfDay 
+                if (task.WeekShedule[((int)TimeNow.DayOfWeek + 6) % 7] && (task.tsStart <= TimeNow.TimeOfDay 
                     && TimeNow.TimeOfDay <= task.tsEnd))
                 {
                     //Если номер интервала не равен 0, то в него ставится интервал в минутах
