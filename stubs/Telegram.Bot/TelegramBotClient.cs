@@ -60,7 +60,7 @@ namespace Telegram.Bot
                 if (parts.Length < 2 || !long.TryParse(parts[0], out long userId))
                 {
                     if (line.Trim() != string.Empty)
-                        OnReceiveError?.Invoke(this, new ReceiveErrorEventArgs(new FormatException("Непонятное обновление: " + line)));
+                        OnReceiveError?.Invoke(this, new ReceiveErrorEventArgs());
                     continue;
                 }
                 var from = new User { Id = userId, FirstName = "User", LastName = userId.ToString() };
@@ -131,11 +131,7 @@ namespace Telegram.Bot.Args
         public ChosenInlineResult ChosenInlineResult { get; set; }
     }
 
-    public class ReceiveErrorEventArgs : EventArgs
-    {
-        public ReceiveErrorEventArgs(Exception exception) { Exception = exception; }
-        public Exception Exception { get; }
-    }
+    public class ReceiveErrorEventArgs : EventArgs { }
 }
 
 namespace Telegram.Bot.Types
