@@ -32,16 +32,19 @@ namespace sybeTec.Tests
             var output = new StringWriter();
             TextWriter oldOut = Console.Out;
             TextReader oldIn = Console.In;
-            Console.SetOut(TextWriter.Synchronized(output));
+            TextWriter synced = TextWriter.Synchronized(output);
+            Console.SetOut(synced);
             Console.SetIn(new StringReader(string.Join(Environment.NewLine, input)));
+            // Synchronized пишет под блокировкой самого писателя; читаем под той же, пока бот пишет из своих потоков
+            string Text() { lock (synced) return output.ToString(); }
             try
             {
                 GC.KeepAlive(new cORBot());
                 var watch = Stopwatch.StartNew();
-                while (!output.ToString().Contains(expected) && watch.Elapsed.TotalSeconds < 20)
+                while (!Text().Contains(expected) && watch.Elapsed.TotalSeconds < 20)
                     Thread.Sleep(50);
                 Thread.Sleep(settle);
-                return output.ToString();
+                return Text();
             }
             finally
             {
