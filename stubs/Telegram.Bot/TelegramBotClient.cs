@@ -1,6 +1,7 @@
 // ЗАГЛУШКА: замена клиента Telegram.Bot со старым событийным API, которым пользуется cORBot
 // (в реестре есть только Telegram.Bot 22.x без этих членов). Сервер Telegram заменяет консоль:
 //   строка "<id пользователя> <текст>" - сообщение этого пользователя в его личном чате (id чата = id пользователя);
+//   строка "<id пользователя>" - сообщение без текста (фото, стикер и т.п.);
 //   строка "button <id пользователя> <данные>" - нажатие этим пользователем inline-кнопки с этими данными.
 // Каждая отправка печатает id чата и текст, затем клавиатуру: обычные кнопки - текстом, inline-кнопки - текстом и данными.
 // Обновления читаются только после StartReceiving; конец ввода завершает прием, но не программу.
@@ -57,14 +58,14 @@ namespace Telegram.Bot
                 bool isButton = parts[0] == "button";
                 if (isButton)
                     parts = parts.Length > 1 ? parts[1].Split(new[] { ' ' }, 2) : new string[0];
-                if (parts.Length < 2 || !long.TryParse(parts[0], out long userId))
+                if ((isButton && parts.Length < 2) || !long.TryParse(parts.FirstOrDefault(), out long userId))
                 {
                     if (line.Trim() != string.Empty)
                         OnReceiveError?.Invoke(this, new ReceiveErrorEventArgs());
                     continue;
                 }
                 var from = new User { Id = userId, FirstName = "User", LastName = userId.ToString() };
-                var message = new Message { Chat = new Chat { Id = userId }, From = from, Text = isButton ? null : parts[1] };
+                var message = new Message { Chat = new Chat { Id = userId }, From = from, Text = isButton || parts.Length < 2 ? null : parts[1] };
                 if (isButton)
                 {
                     var query = new CallbackQuery { Id = (++callbackQueryCount).ToString(), From = from, Message = message, Data = parts[1] };
