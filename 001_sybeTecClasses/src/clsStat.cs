@@ -447,13 +447,13 @@ namespace sybeTec_Classes
                 {
                     connection.Open();
 
-                    SQLiteCommand command = new SQLiteCommand(req.QueryText, connection);
+                    using SQLiteCommand command = new SQLiteCommand(req.QueryText, connection);
                     command.Parameters.AddWithValue("@ТекущаяДата", DateTime.Now);
                     command.Parameters.AddWithValue("@ДатаПоследнегоВыполнения", req.ProcParams.ProcDate);
                     for (int i = 0; i < req.ProcParams.ResultArgs.Length; i++)
                         command.Parameters.AddWithValue("@пр" + i.ToString(), req.ProcParams.ResultArgs[i]);
 
-                    SQLiteDataReader reader = command.ExecuteReader();
+                    using SQLiteDataReader reader = command.ExecuteReader();
                     if (reader.Read())
                     {
                         if (req.EmtyResultMarker != 0)
