@@ -118,10 +118,11 @@ namespace sybeTec.Tests
         }
 
         [Fact]
-        public void OtherTextShowsMainMenu()
+        public void OtherTextOrNoTextShowsMainMenu()
         {
-            string output = BotRun.Run(Params, dir, "[Отчеты] [Выборки]", "1 привет");
-            Assert.Contains("1: <b>Ваши отчеты всегда рядом...</b>", output);
+            // "1" - сообщение без текста (фото, стикер)
+            string output = BotRun.Run(Params, dir, "[Отчеты] [Выборки]", TimeSpan.FromSeconds(1), "1", "1 привет");
+            Assert.Equal(2, output.Split(new[] { "1: <b>Ваши отчеты всегда рядом...</b>" }, StringSplitOptions.None).Length - 1);
         }
 
         [Fact]

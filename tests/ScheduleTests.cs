@@ -50,5 +50,29 @@ namespace sybeTec.Tests
                 Assert.True(DateTime.Now - Kept.ProcDate < TimeSpan.FromMinutes(1));
             }
         }
+
+        [Fact]
+        public void TimerKeepsTickingAfterATaskFails()
+        {
+            string dir = TestDir.Create();
+            var Params = BotRun.NewParams(dir);
+            var ib = new cInfoBase { Name = "Склад", IBType = eIBTypes.local, LocalPath = dir, AddInName = "V83.COMConnector, V83.COMConnector" };
+            var req = new cReq { Name = "Остаток", Roles = "Все", InfoBaseUID = ib.UID, QueryText = "ВЫБРАТЬ 7", ResultTemplate = "Остаток {0}", EmptyResultTemplate = "" };
+            Params.InfoBasesCol.Add(ib);
+            Params.RequestsCol.Add(req);
+            int today = ((int)DateTime.Now.DayOfWeek + 6) % 7;
+            // первое задание (раз в сутки) подходит через 9 с, то есть не раньше второго тика; второе (без ролей рассылки) падает на первом
+            foreach (var Roles in new[] { "Все", null })
+            {
+                var task = new cTask { Name = "Рассылка", IsActive = true, ActionType = eTaskActionType.ProcRequest, ActionUID = req.UID, MailingRoles = Roles };
+                task.WeekShedule[today] = true;
+                Params.TasksCol.Add(task);
+            }
+            clsStat.Serialize(new cReqParams { ProcDate = DateTime.Now.AddDays(-1).AddSeconds(9), ResultArgs = new object[10] },
+                Path.Combine(dir, "ProcParams", Params.TasksCol[0].UID.ToString()));
+
+            string output = BotRun.Run(Params, dir, "1: Остаток 7");
+            Assert.Contains("1: Остаток 7", output);
+        }
     }
 }

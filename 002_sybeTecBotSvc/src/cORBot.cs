@@ -181,7 +181,7 @@ namespace sybeTec_BotSvc
             if (message == null) return null;
             cMsg msg = new cMsg();
             msg.ChatId = message.Chat.Id;
-            msg.Text = message.Text;
+            msg.Text = message.Text ?? String.Empty;
             msg.User = GetUser(user);
 
             if (msg.User == null || msg.User?.Roles == String.Empty)
@@ -414,7 +414,7 @@ namespace sybeTec_BotSvc
             //Обработчик выполнения действий по расписанию
             string[] Roles = task.MailingRoles.Split(';');
             IEnumerable<cTUser> UsersList = BotParams.UsersCol.Where(user => user.Roles.Split(';')
-            .Intersect(Roles).Any()); //Пользователи из отчета, учитываем права
+            .Intersect(Roles).Any()).ToList(); //Пользователи из отчета, учитываем права
             switch (task.ActionType)
             {
                 case eTaskActionType.ProcReport:
@@ -625,41 +625,47 @@ namespace sybeTec_BotSvc
         public void ShadeManProc(Object source, ElapsedEventArgs e)
         {
             timer.Enabled = !timer.Enabled;
-            IEnumerable<cTask> TasksList = BotParams.TasksCol.Where(t => t.IsActive);
-            DateTime TimeNow = DateTime.Now;
-
-            bool bProc = false;
-            TimeSpan tsTemp;
-            foreach (cTask task in TasksList)
+            try
             {
-                if (task.WeekShedule[((int)TimeNow.DayOfWeek + 6) % 7] && (task.tsStart <= TimeNow.TimeOfDay 
-                    && TimeNow.TimeOfDay <= task.tsEnd))
-                {
-                    //Если номер интервала не равен 0, то в него ставится интервал в минутах
-                    bProc = false;
-                    tsTemp = TimeNow - task.ProcParams.ProcDate;
-                    if (task.interval == 0)
-                    {//Выполнение 1 раз в сутки
-                        if (tsTemp.TotalDays >= 1)
-                        {
-                            bProc = true;
-                        }
-                    }
-                    else
-                    {//Проверяем истекшие минуты
-                        if (tsTemp.TotalMinutes >= task.interval)
-                        {
-                            bProc = true;
-                        }
-                    }
-                    if (bProc)
-                    {
-                        ProcTask(task);
-                    }
+                IEnumerable<cTask> TasksList = BotParams.TasksCol.Where(t => t.IsActive);
+                DateTime TimeNow = DateTime.Now;
 
+                bool bProc = false;
+                TimeSpan tsTemp;
+                foreach (cTask task in TasksList)
+                {
+                    if (task.WeekShedule[((int)TimeNow.DayOfWeek + 6) % 7] && (task.tsStart <= TimeNow.TimeOfDay 
+                        && TimeNow.TimeOfDay <= task.tsEnd))
+                    {
+                        //Если номер интервала не равен 0, то в него ставится интервал в минутах
+                        bProc = false;
+                        tsTemp = TimeNow - task.ProcParams.ProcDate;
+                        if (task.interval == 0)
+                        {//Выполнение 1 раз в сутки
+                            if (tsTemp.TotalDays >= 1)
+                            {
+                                bProc = true;
+                            }
+                        }
+                        else
+                        {//Проверяем истекшие минуты
+                            if (tsTemp.TotalMinutes >= task.interval)
+                            {
+                                bProc = true;
+                            }
+                        }
+                        if (bProc)
+                        {
+                            ProcTask(task);
+                        }
+
+                    }
                 }
             }
-            timer.Enabled = !timer.Enabled;
+            finally
+            {
+                timer.Enabled = !timer.Enabled;
+            }
         }
         #endregion
     }
