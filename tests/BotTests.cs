@@ -98,12 +98,15 @@ namespace sybeTec.Tests
         }
 
         [Fact]
-        public void FailingRequestSendsErrorAndLogsIt()
+        public void FailingRequestsSendErrorAndLogIt()
         {
             AddRequest("Сломанная", "SELECT * FROM НетТакой");
-            string output = BotRun.Run(Params, dir, "Ошибка выполнения выборки", "1 Сломанная");
-            Assert.Contains("1: Произошла ошибка!", output);
-            Assert.Contains("Ошибка выполнения выборки \"Сломанная\", чат 1 - ", output);
+            AddRequest("Без базы", "SELECT 1").InfoBaseUID = Guid.Empty;
+            AddRequest("Шаблон", "SELECT 1, 2").ResultTemplate = "Итог {0} {руб}";
+            string output = BotRun.Run(Params, dir, "\"Шаблон\", чат 1", TimeSpan.FromSeconds(1), "1 Сломанная", "1 Без базы", "1 Шаблон");
+            Assert.Equal(3, output.Split(new[] { "1: Произошла ошибка!" }, StringSplitOptions.None).Length - 1);
+            foreach (var Name in new[] { "Сломанная", "Без базы", "Шаблон" })
+                Assert.Contains($"Ошибка выполнения выборки \"{Name}\", чат 1 - ", output);
         }
 
         [Fact]

@@ -365,7 +365,7 @@ namespace sybeTec_BotSvc
             bool bProcFinish = false;
             bool Result = false;
             string p = "";
-            if (req.InfoBase.IBType == eIBTypes.logdb)
+            if (req.InfoBase?.IBType == eIBTypes.logdb)
             {
                 Result = clsStat.ProcessRequestToLGD(out Vals,req, out p, out bProcFinish);
             }
@@ -379,17 +379,25 @@ namespace sybeTec_BotSvc
                 long chatID = user.id;
                 if (Result)
                 {
-                    if (bProcFinish && req.EmptyResultTemplate != String.Empty)
+                    try
                     {
-                        await Bot.SendTextMessageAsync(chatID, string.Format(req.EmptyResultTemplate));
-                    }
-                    else
-                    {
-                        string s = string.Format(req.ResultTemplate, Vals);
-                        if (s != String.Empty)
+                        if (bProcFinish && req.EmptyResultTemplate != String.Empty)
                         {
-                            await Bot.SendTextMessageAsync(chatID, s);
+                            await Bot.SendTextMessageAsync(chatID, string.Format(req.EmptyResultTemplate));
                         }
+                        else
+                        {
+                            string s = string.Format(req.ResultTemplate, Vals);
+                            if (s != String.Empty)
+                            {
+                                await Bot.SendTextMessageAsync(chatID, s);
+                            }
+                        }
+                    }
+                    catch (FormatException ex)
+                    {
+                        await Bot.SendTextMessageAsync(chatID, "Произошла ошибка!");
+                        clsStat.AddLog(string.Format("Ошибка выполнения выборки \"{0}\", чат {1} - {2}", req.Name, chatID, ex.Message), true);
                     }
                 }
                 else
