@@ -31,6 +31,7 @@ namespace galviTor
 
         private void miInfoBaseDel_Click(object sender, RoutedEventArgs e)
         {
+            if(lbInfoBases.SelectedItem == null){ return; }
             if (MessageBox.Show(
                 String.Format("Вы действительно хотите удалить информационную базу {0}?",
                 (lbInfoBases.SelectedItem as cInfoBase).Name),
@@ -91,6 +92,12 @@ namespace galviTor
             // WA=1
             // Version=8.2
                 string FilePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\1C\1CEStart\ibases.V8I";
+                if (!File.Exists(FilePath))
+                {
+                    MessageBox.Show(String.Format("Не найден файл {0}", FilePath), "Заполнение информационных баз",
+                        MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    return;
+                }
                 string[] Param = File.ReadAllText(FilePath).Remove(0, 1).Split('[');
                 foreach (string P1 in Param)
                 {
@@ -175,6 +182,7 @@ namespace galviTor
         private void btnCheckCon_Click(object sender, RoutedEventArgs e)
         {
             var InfoBase = (cInfoBase)lbInfoBases.SelectedItem;
+            if(InfoBase == null){ return; }
             object oCom = clsStat.GetComConnection(InfoBase);
             if (oCom as string != null)
             {
@@ -196,6 +204,7 @@ namespace galviTor
 
         private void tbInfoBasePwd_PasswordChanged(object sender, RoutedEventArgs e)
         {
+          if(lbInfoBases.SelectedItem == null){ return; }
           (lbInfoBases.SelectedItem as cInfoBase).Pwd = pbInfoBasePwd.Password;
         }
 

@@ -56,6 +56,7 @@ namespace galviTor
 
         private void miReportDel_Click(object sender, System.Windows.RoutedEventArgs e)
         {
+            if (this.lbReports.SelectedItem == null) return;
 
             if (System.Windows.MessageBox.Show(string.Format("Вы действительно хотите удалить отчет {0}?", (this.lbReports.SelectedItem as cRep).Name),"Удаление",System.Windows.MessageBoxButton.YesNo,System.Windows.MessageBoxImage.Question) == System.Windows.MessageBoxResult.Yes)
                 this.BotParams.ReportsCol.Remove((cRep)this.lbReports.SelectedItem);
@@ -78,7 +79,7 @@ namespace galviTor
 
                 rep.InfoBase = this.BotParams.InfoBasesCol.FirstOrDefault(ib => ib.UID == rep.InfoBaseUID);
 
-                if (rep.InfoBase.IBType == eIBTypes.logdb)
+                if (rep.InfoBase?.IBType == eIBTypes.logdb)
                 {
                     System.Windows.MessageBox.Show("Выбрана не корректная база. Отчеты формируются только в базах 1с!");
                     rep.InfoBase = null;

@@ -29,6 +29,7 @@ namespace galviTor
 
         private void miUserDel_Click(object sender, System.Windows.RoutedEventArgs e)
         {
+            if (this.lbUsers.SelectedItem == null) return;
 
             if (System.Windows.MessageBox.Show(string.Format("Вы действительно хотите удалить пользователя {0}?", (this.lbUsers.SelectedItem as cTUser).Name), "Удаление", System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question) == System.Windows.MessageBoxResult.Yes)
                 this.BotParams.UsersCol.Remove((cTUser)lbUsers.SelectedItem);

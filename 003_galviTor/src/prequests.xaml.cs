@@ -31,6 +31,7 @@ namespace galviTor
 
         private void miRequestDel_Click(object sender, System.Windows.RoutedEventArgs e)
         {
+            if (this.lbRequests.SelectedItem == null) return;
 
             if (System.Windows.MessageBox.Show(string.Format("Вы действительно хотите удалить запрос {0}?", (this.lbRequests.SelectedItem as cReq).Name), "Удаление", System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question) == System.Windows.MessageBoxResult.Yes)
                 this.BotParams.RequestsCol.Remove((cReq)this.lbRequests.SelectedItem);
@@ -60,7 +61,7 @@ namespace galviTor
 
                     req.InfoBase = this.BotParams.InfoBasesCol.FirstOrDefault(ib => ib.UID == req.InfoBaseUID);
 
-                    if (req.InfoBase.IBType == eIBTypes.logdb)
+                    if (req.InfoBase?.IBType == eIBTypes.logdb)
                     {
                         tblockSyntax.Text = "синтаксис SQLite";
                     }
@@ -84,7 +85,9 @@ namespace galviTor
             bool r = false;
             string pError = "";
 
-            if (req.InfoBase.IBType == eIBTypes.logdb)
+            if (req == null) return;
+
+            if (req.InfoBase?.IBType == eIBTypes.logdb)
             {
                 r = clsStat.ProcessRequestToLGD(out resr, req, out pError, out pIsEmpty);
             }
@@ -99,20 +102,28 @@ namespace galviTor
             if (r)
             {
 
-                if (pIsEmpty && req.EmptyResultTemplate != string.Empty)
+                try
                 {
-                    data = String.Format(req.EmptyResultTemplate);
+                    if (pIsEmpty && req.EmptyResultTemplate != string.Empty)
+                    {
+                        data = String.Format(req.EmptyResultTemplate);
+                    }
+                    else if (pIsEmpty)
+                    {
+                        data = "Данных нет, пользователь не будет информирован";
+                    }
+                    else
+                    {
+                        req.ProcParams.ProcDate = System.DateTime.Now;
+                        req.ProcParams.ResultArgs = resr;
+                        clsStat.Serialize(req.ProcParams, string.Format("{0}ProcParams\\{1}", this.BotParams.ParamsPath, req.UID.ToString()));
+                        data = string.Format(req.ResultTemplate, resr); ;
+                    }
                 }
-                else if (pIsEmpty)
+                catch (FormatException ex)
                 {
-                    data = "Данных нет, пользователь не будет информирован";
-                }
-                else
-                {
-                    req.ProcParams.ProcDate = System.DateTime.Now;
-                    req.ProcParams.ResultArgs = resr;
-                    clsStat.Serialize(req.ProcParams, string.Format("{0}ProcParams\\{1}", this.BotParams.ParamsPath, req.UID.ToString()));
-                    data = string.Format(req.ResultTemplate, resr); ;
+                    ss = "НЕ выполнена";
+                    data = ex.Message;
                 }
 
             }

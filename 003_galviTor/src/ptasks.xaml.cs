@@ -31,6 +31,7 @@ namespace galviTor
 
         private void miTaskDel_Click(object sender, System.Windows.RoutedEventArgs e)
         {
+            if (this.lbTasks.SelectedItem == null) return;
 
             if (System.Windows.MessageBox.Show(string.Format("Вы действительно хотите удалить задачу {0}?", (this.lbTasks.SelectedItem as cTask).Name), "Удаление", System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question) == System.Windows.MessageBoxResult.Yes)
                 this.BotParams.TasksCol.Remove((cTask)this.lbTasks.SelectedItem);
