@@ -1,5 +1,0 @@
-using System.Data.SQLite;
-
-namespace sybeTec_Classes
-{
-}
