@@ -62,7 +62,7 @@ namespace sybeTec_BotSvc
                 MaxReportID = BotParams.Lic.ReportCount;
             }
             timer = new Timer(6000);
-            timer.Elapsed += ShadeManProc;
+            timer.Elapsed += ScheduleProc;
             timer.AutoReset = true;
             timer.Enabled = true;
             Bot.StartReceiving();
@@ -99,11 +99,11 @@ namespace sybeTec_BotSvc
 
             if (msg.Text.StartsWith("Отчеты"))
             {
-                SendMainMenu2(msg, BotParams.ReportsCol, "Доступные отчеты");
+                SendObjectsMenu(msg, BotParams.ReportsCol, "Доступные отчеты");
             }
             else if (msg.Text.StartsWith("Выборки"))
             {
-                SendMainMenu2(msg, BotParams.RequestsCol, "Доступные выборки");
+                SendObjectsMenu(msg, BotParams.RequestsCol, "Доступные выборки");
             }
             else if (msg.Text.StartsWith("/start"))
             {
@@ -167,15 +167,15 @@ namespace sybeTec_BotSvc
             //Выделяем из входных параметров как минимум Text и User
             Telegram.Bot.Types.Message message = null;
             Telegram.Bot.Types.User user = null;
-            if (obj is CallbackQueryEventArgs)
+            if (obj is CallbackQueryEventArgs callbackArgs)
             {
-                message = (obj as CallbackQueryEventArgs).CallbackQuery.Message;
-                user = (obj as CallbackQueryEventArgs).CallbackQuery.From;
+                message = callbackArgs.CallbackQuery.Message;
+                user = callbackArgs.CallbackQuery.From;
             }
-            if (obj is MessageEventArgs) 
+            if (obj is MessageEventArgs messageArgs) 
             {
-                message = (obj as MessageEventArgs).Message;
-                user = (obj as MessageEventArgs).Message.From;
+                message = messageArgs.Message;
+                user = messageArgs.Message.From;
             }
 
             if (message == null) return null;
@@ -186,7 +186,7 @@ namespace sybeTec_BotSvc
 
             if (msg.User == null || msg.User?.Roles == String.Empty)
             {
-                Bot.SendTextMessageAsync(msg.ChatId, string.Format("🔒 Доступ запрещен!"));
+                Bot.SendTextMessageAsync(msg.ChatId, "🔒 Доступ запрещен!");
                 clsStat.AddLog(string.Format("Доступ владельцу чата {0} запрещен!", msg.ChatId), true);
                 return null;
             }
@@ -210,7 +210,7 @@ namespace sybeTec_BotSvc
                 "Справка: /help", parseMode: Telegram.Bot.Types.Enums.ParseMode.Html, replyMarkup: keyboard);
         }
 
-        private async void SendMainMenu2(cMsg msg, dynamic Col, string InfoText)
+        private async void SendObjectsMenu(cMsg msg, dynamic Col, string InfoText)
         {
             await Bot.SendChatActionAsync(msg.ChatId, ChatAction.Typing);
             
@@ -253,7 +253,7 @@ namespace sybeTec_BotSvc
 
             await Bot.SendTextMessageAsync(
                 msg.ChatId,
-                $"{InfoText}", parseMode: Telegram.Bot.Types.Enums.ParseMode.Html, replyMarkup: keyboard);
+                InfoText, parseMode: Telegram.Bot.Types.Enums.ParseMode.Html, replyMarkup: keyboard);
         }
         #endregion
 
@@ -263,8 +263,8 @@ namespace sybeTec_BotSvc
             Telegram.Bot.Types.Message message = messageEventArgs.Message;
             long ChatId = message.Chat.Id;
             await Bot.SendChatActionAsync(ChatId, ChatAction.Typing);
-            string Text = $"<b>Информация</b> \n " +
-                  $"Бот sybeTec предназначен для получения отчетов из 1С.";
+            string Text = "<b>Информация</b> \n " +
+                  "Бот sybeTec предназначен для получения отчетов из 1С.";
             await Bot.SendTextMessageAsync(
                 ChatId,
                 Text, parseMode: Telegram.Bot.Types.Enums.ParseMode.Html, replyMarkup: null);
@@ -282,15 +282,15 @@ namespace sybeTec_BotSvc
             switch (rep.ReportType)
             {
                 case eReportTypes.Simple:
-                    repmenu = GetReportMenu0(sCommand);
+                    repmenu = GetReportMenuSimple(sCommand);
                     break;
                 case eReportTypes.Date:
-                    repmenu = GetReportMenu1(sCommand);
-                    InfoText = $"Выберите дату:";
+                    repmenu = GetReportMenuDate(sCommand);
+                    InfoText = "Выберите дату:";
                     break;
                 case eReportTypes.Period:
-                    repmenu = GetReportMenu2(sCommand);
-                    InfoText = $"Выберите период:";
+                    repmenu = GetReportMenuPeriod(sCommand);
+                    InfoText = "Выберите период:";
                     break;
                 default:
                     repmenu = null;
@@ -301,24 +301,22 @@ namespace sybeTec_BotSvc
 
             await Bot.SendTextMessageAsync(
                 ChatId, $"<b>{rep.Name}</b> \n " +
-                $"{InfoText}", parseMode: Telegram.Bot.Types.Enums.ParseMode.Html, replyMarkup: keyboard);
+                InfoText, parseMode: Telegram.Bot.Types.Enums.ParseMode.Html, replyMarkup: keyboard);
         }
         #endregion
 
         #region ReportExec
-        async private void ReportExec(IEnumerable<cTUser> Recivers, cRep rep, string[] CommParams)
+        async private void ReportExec(IEnumerable<cTUser> Receivers, cRep rep, string[] CommParams)
         {
             //Формируем отчета и высылаем получателю
             int repID = BotParams.ReportsCol.IndexOf(rep) + 1;
-            string p = "";
-            cTUser UserTemp;
+            string ErrorText = "";
             long chatID;
 
-            foreach (cTUser user in Recivers)
+            foreach (cTUser user in Receivers)
             {
-                UserTemp = user;
-                chatID = UserTemp.id;
-                if (!GetGrant(UserTemp.Roles, rep.Roles))
+                chatID = user.id;
+                if (!GetGrant(user.Roles, rep.Roles))
                 {
                     await Bot.SendTextMessageAsync(chatID, "🔒 Доступ запрещен!");
                 }
@@ -333,7 +331,7 @@ namespace sybeTec_BotSvc
                     else
                     {
                         string oFile = "", oName = "", capt = "";
-                        if (clsStat.CreateRep2(out capt, out oName,out oFile, rep, CommParams, UserTemp, repID, out p, BotParams))
+                        if (clsStat.CreateRep2(out capt, out oName,out oFile, rep, CommParams, user, repID, out ErrorText, BotParams))
                         {
                             await Bot.SendChatActionAsync(chatID, ChatAction.UploadDocument);
                             using (var fileDoc = new FileStream(oFile, FileMode.Open, System.IO.FileAccess.Read, FileShare.Read))
@@ -341,14 +339,14 @@ namespace sybeTec_BotSvc
                                 await Bot.SendDocumentAsync(chatID, new FileToSend(oName, fileDoc), capt);
                             }
                             File.Delete(oFile);
-                            clsStat.AddLog(string.Format("Отчет \"{0}\" отправлен {1} ({2})", rep.Name, UserTemp.Name, UserTemp.id),
+                            clsStat.AddLog(string.Format("Отчет \"{0}\" отправлен {1} ({2})", rep.Name, user.Name, user.id),
                                 BotParams.LogEvents);
                         }
                         else
                         {
                             await Bot.SendTextMessageAsync(chatID, "Произошла ошибка!");
                             clsStat.AddLog(string.Format("Ошибка формирования отчета \"{0}\", пользователь {1} ({2}) - {3}",
-                                rep.Name, UserTemp.Name, UserTemp.id, p), true);
+                                rep.Name, user.Name, user.id, ErrorText), true);
                         }
                     }
                 }
@@ -357,31 +355,31 @@ namespace sybeTec_BotSvc
         #endregion
 
         #region RequestExec
-        async private void RequestExec(IEnumerable<cTUser> Recivers, cReq req)
+        async private void RequestExec(IEnumerable<cTUser> Receivers, cReq req)
         {
             //Формируем результат и высылаем получателю
             DateTime d = DateTime.Now;
             dynamic[] Vals = null;
-            bool bProcFinish = false;
+            bool bEmptyResult = false;
             bool Result = false;
-            string p = "";
+            string ErrorText = "";
             if (req.InfoBase?.IBType == eIBTypes.logdb)
             {
-                Result = clsStat.ProcessRequestToLGD(out Vals,req, out p, out bProcFinish);
+                Result = clsStat.ProcessRequestToLGD(out Vals,req, out ErrorText, out bEmptyResult);
             }
             else
             {
-                Result = clsStat.ProcessRequestTo1CD(out Vals, req, out p, out bProcFinish);
+                Result = clsStat.ProcessRequestTo1CD(out Vals, req, out ErrorText, out bEmptyResult);
             }
 
-            foreach (cTUser user in Recivers)
+            foreach (cTUser user in Receivers)
             {
                 long chatID = user.id;
                 if (Result)
                 {
                     try
                     {
-                        if (bProcFinish && req.EmptyResultTemplate != String.Empty)
+                        if (bEmptyResult && req.EmptyResultTemplate != String.Empty)
                         {
                             await Bot.SendTextMessageAsync(chatID, string.Format(req.EmptyResultTemplate));
                         }
@@ -403,15 +401,15 @@ namespace sybeTec_BotSvc
                 else
                 {
                     await Bot.SendTextMessageAsync(chatID, "Произошла ошибка!");
-                    clsStat.AddLog(string.Format("Ошибка выполнения выборки \"{0}\", чат {1} - {2}", req.Name, chatID, p), true);
+                    clsStat.AddLog(string.Format("Ошибка выполнения выборки \"{0}\", чат {1} - {2}", req.Name, chatID, ErrorText), true);
                 }
             }
-            if (!bProcFinish)
+            if (!bEmptyResult)
             {
                 req.ProcParams.ProcDate = d;
                 req.ProcParams.ResultArgs = Vals;
                 //Сохраняем параметры выполнения команды на диск
-                clsStat.Serialize(req.ProcParams, $"{BotParams.ParamsPath}ProcParams\\{req.UID.ToString()}");
+                clsStat.Serialize(req.ProcParams, $"{BotParams.ParamsPath}ProcParams\\{req.UID}");
             }
         }
         #endregion
@@ -437,7 +435,7 @@ namespace sybeTec_BotSvc
             }
             //Устанавливаем дату выполнения
             task.ProcParams.ProcDate = DateTime.Now;
-            clsStat.Serialize(task.ProcParams, $"{BotParams.ParamsPath}ProcParams\\{task.UID.ToString()}");
+            clsStat.Serialize(task.ProcParams, $"{BotParams.ParamsPath}ProcParams\\{task.UID}");
         }
         #endregion
 
@@ -458,7 +456,7 @@ namespace sybeTec_BotSvc
                 };
                 BotParams.UsersCol.Add(User);
                 //Сохраняем данные
-                clsStat.Serialize(BotParams, BotParamsPath + "BotParams.cfg");
+                clsStat.Serialize(BotParams, BotParamsPath + clsStat.ParamsFileName);
                 clsStat.AddLog(string.Format("Создан пользователь {0}({1})", User.Name, User.id), BotParams.LogEvents);
             }
             return User;
@@ -475,15 +473,15 @@ namespace sybeTec_BotSvc
         }
         #endregion
 
-        #region GetReportMenuX
-        private InlineKeyboardButton[] GetReportMenu0(string sCommand)
+        #region GetReportMenu
+        private InlineKeyboardButton[] GetReportMenuSimple(string sCommand)
         {
             return new[]{
                 new InlineKeyboardButton("📄 Сформировать", sCommand)
             };
         }
 
-        private InlineKeyboardButton[][] GetReportMenu1(string sCommand)
+        private InlineKeyboardButton[][] GetReportMenuDate(string sCommand)
         {
             InlineKeyboardButton[][] keyboard = new InlineKeyboardButton[3][];
             //Для одного дня
@@ -495,13 +493,13 @@ namespace sybeTec_BotSvc
                  DateTime.Now.AddDays(-1).ToString("yyyyMMdd")),
             };
             //Отчеты за неделю
-            keyboard[1] = GetReportMenu1Week(sCommand, false, 4);
+            keyboard[1] = GetReportMenuWeeks(sCommand, false, 4);
             //Отчеты за месяц
-            keyboard[2] = GetReportMenu1Month(sCommand, false, 3);
+            keyboard[2] = GetReportMenuMonths(sCommand, false, 3);
             return keyboard;
         }
 
-        private InlineKeyboardButton[][] GetReportMenu2(string sCommand)
+        private InlineKeyboardButton[][] GetReportMenuPeriod(string sCommand)
         {
             InlineKeyboardButton[][] keyboard = new InlineKeyboardButton[3][];
             keyboard[0] = new[] {
@@ -511,13 +509,13 @@ namespace sybeTec_BotSvc
                  DateTime.Now.AddDays(-1).ToString("yyyyMMdd") + "#" + DateTime.Now.AddDays(-1).ToString("yyyyMMdd") + "235959"),
             };
             //Неделя так неделя
-            keyboard[1] = GetReportMenu1Week(sCommand, true, 3);
+            keyboard[1] = GetReportMenuWeeks(sCommand, true, 3);
             //Месяц, так месяц
-            keyboard[2] = GetReportMenu1Month(sCommand, true, 3);
+            keyboard[2] = GetReportMenuMonths(sCommand, true, 3);
             return keyboard;
         }
 
-        private InlineKeyboardButton[] GetReportMenu1Week(string sCommand, bool bPeriod, int Count)
+        private InlineKeyboardButton[] GetReportMenuWeeks(string sCommand, bool bPeriod, int Count)
         {
             //Генерируем кнопки недельных отчетов
             InlineKeyboardButton[] keyboard = new InlineKeyboardButton[Count];
@@ -551,13 +549,13 @@ namespace sybeTec_BotSvc
             return keyboard;
         }
 
-        private InlineKeyboardButton[] GetReportMenu1Month(string sCommand, bool bPeriod, int Count)
+        private InlineKeyboardButton[] GetReportMenuMonths(string sCommand, bool bPeriod, int Count)
         {
             //Генерируем кнопки месячных отчетов
             InlineKeyboardButton[] keyboard = new InlineKeyboardButton[Count];
             //Определяем дату начала месяца
             DateTime d1 = DateTime.Now;
-            DateTime dBegin = d1.Date.AddDays(((int)d1.Day - 1) * -1);
+            DateTime dBegin = d1.Date.AddDays((d1.Day - 1) * -1);
             DateTime dEnd = d1;
             if (!bPeriod)
             {//Переходим к прошлым месяцам
@@ -584,7 +582,7 @@ namespace sybeTec_BotSvc
             return keyboard;
         }
 
-        private InlineKeyboardButton[] GetReportMenu1Quarter(string sCommand, bool bPeriod, int Count)
+        private InlineKeyboardButton[] GetReportMenuQuarters(string sCommand, bool bPeriod, int Count)
         {
             //Генерируем кнопки квартальных отчетов
             InlineKeyboardButton[] keyboard = new InlineKeyboardButton[Count];
@@ -609,8 +607,7 @@ namespace sybeTec_BotSvc
                 { n = 7; } else
                 { n = 10; }
                 dBegin = new DateTime(d1.Year, n, 1);
-                dEnd = dBegin;
-                dEnd = dEnd.AddTicks(-1L);
+                dEnd = dBegin.AddTicks(-1L);
                 if (bPeriod)
                 {
                     sCaption = $"01.{dEnd.AddMonths(-3).ToString("MM")}-";
@@ -630,7 +627,7 @@ namespace sybeTec_BotSvc
 
         #region Sheduled
 
-        public void ShadeManProc(Object source, ElapsedEventArgs e)
+        public void ScheduleProc(Object source, ElapsedEventArgs e)
         {
             timer.Enabled = !timer.Enabled;
             try
