@@ -114,7 +114,7 @@ namespace galviTor
                 int RepIdx = this.BotParams.ReportsCol.IndexOf(rep);
                 string[] ParamArray = String.Format("RE#{0}#{1}#{2}", RepIdx, System.DateTime.Now.AddDays(-1).ToString("yyyyMMdd"), DateTime.Now.ToString("yyyyMMdd")).Split('#');
 
-                var rrr = clsStat.CreateRep2(out pFilePath, out pFileName, out pFilaFullName, rep, ParamArray, this.BotParams.UsersCol.FirstOrDefault(u => u.id == this.BotParams.TestUserID), RepIdx, out pError, this.BotParams);
+                var rrr = clsStat.CreateRep(out pFilePath, out pFileName, out pFilaFullName, rep, ParamArray, this.BotParams.UsersCol.FirstOrDefault(u => u.id == this.BotParams.TestUserID), RepIdx, out pError, this.BotParams);
 
                 string ss = "";
                 string ss2 = "";

@@ -331,7 +331,7 @@ namespace sybeTec_BotSvc
                     else
                     {
                         string oFile = "", oName = "", capt = "";
-                        if (clsStat.CreateRep2(out capt, out oName,out oFile, rep, CommParams, user, repID, out ErrorText, BotParams))
+                        if (clsStat.CreateRep(out capt, out oName,out oFile, rep, CommParams, user, repID, out ErrorText, BotParams))
                         {
                             await Bot.SendChatActionAsync(chatID, ChatAction.UploadDocument);
                             using (var fileDoc = new FileStream(oFile, FileMode.Open, System.IO.FileAccess.Read, FileShare.Read))

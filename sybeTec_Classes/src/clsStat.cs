@@ -90,7 +90,7 @@ namespace sybeTec_Classes
                 Req.InfoBase = BotParams.InfoBasesCol.FirstOrDefault(ib => ib.UID == Req.InfoBaseUID);
                 try
                 {
-                    Req.ProcParams = (cReqParams)DeSerialize($"{BotParams.ParamsPath}ProcParams\\{Req.UID.ToString()}");
+                    Req.ProcParams = (cReqParams)DeSerialize($"{BotParams.ParamsPath}ProcParams\\{Req.UID}");
                 }
                 catch
                 {
@@ -108,15 +108,15 @@ namespace sybeTec_Classes
                 switch (Task.ActionType)
                 {
                     case eTaskActionType.ProcReport:
-                        Task.ActionObject = BotParams.ReportsCol.FirstOrDefault(ib => ib.UID == Task.ActionUID);
+                        Task.ActionObject = BotParams.ReportsCol.FirstOrDefault(r => r.UID == Task.ActionUID);
                         break;
                     case eTaskActionType.ProcRequest:
-                        Task.ActionObject = BotParams.RequestsCol.FirstOrDefault(ib => ib.UID == Task.ActionUID);
+                        Task.ActionObject = BotParams.RequestsCol.FirstOrDefault(r => r.UID == Task.ActionUID);
                         break;
                 }
                 try
                 {
-                    Task.ProcParams = (cReqParams)DeSerialize($"{BotParams.ParamsPath}ProcParams\\{Task.UID.ToString()}");
+                    Task.ProcParams = (cReqParams)DeSerialize($"{BotParams.ParamsPath}ProcParams\\{Task.UID}");
                 }
                 catch
                 {
@@ -134,7 +134,7 @@ namespace sybeTec_Classes
         {
             foreach (var Req in BotParams.RequestsCol)
             {
-                Serialize(Req.ProcParams, $"{BotParams.ParamsPath}ProcParams\\{Req.UID.ToString()}");
+                Serialize(Req.ProcParams, $"{BotParams.ParamsPath}ProcParams\\{Req.UID}");
             }
         }
         #endregion
@@ -150,13 +150,11 @@ namespace sybeTec_Classes
         }
         public static object DeSerialize(string filename)
         {
-            object obj = null; //параметры
             BinaryFormatter bf = new BinaryFormatter();
             using (FileStream fs = File.OpenRead(filename))
             {
-                obj = bf.Deserialize(fs);
+                return bf.Deserialize(fs);
             }
-            return obj;
         }
         public static byte[] Serialize2(object obj)
         {
@@ -275,7 +273,7 @@ namespace sybeTec_Classes
             }
             return V83Com;
         }
-        public static bool CreateRep2(out string RepFileName, out string RepFileName2, out string resultfile, cRep rep, string[] CommParams, cTUser TUser, int RepIndex, out string ErrorText, cBotParams BotParams)
+        public static bool CreateRep(out string RepFileName, out string RepFileName2, out string resultfile, cRep rep, string[] CommParams, cTUser TUser, int RepIndex, out string ErrorText, cBotParams BotParams)
         {
             ErrorText = "";
             RepFileName = string.Empty;
@@ -305,10 +303,10 @@ namespace sybeTec_Classes
                     else
                     {
                         var Xsr = V83Com.NewObject("ЧтениеXML");
-                        var ИмяПрострСкемы = V83Com.NewObject("СериализаторXDTO", V83Com.ФабрикаXDTO);
+                        var Сериализатор = V83Com.NewObject("СериализаторXDTO", V83Com.ФабрикаXDTO);
                         string SettingsFileName = Path.Combine(BotParams.ParamsPath, "RepSettings", rep.SKDSettingsFileName);
                         Xsr.ОткрытьФайл(SettingsFileName);
-                        Settings = ИмяПрострСкемы.ПрочитатьXML(Xsr);
+                        Settings = Сериализатор.ПрочитатьXML(Xsr);
                     }
 
                     switch (rep.ReportType)
@@ -343,30 +341,30 @@ namespace sybeTec_Classes
                     ПроцессорВывода.УстановитьДокумент(TabDoc);
                     ПроцессорВывода.Вывести(ПроцессорКомпоновки);
 
-                    dynamic ФТипыФалов;
+                    dynamic ТипФайла;
                     string RepType;
                     if(TUser == null)
                     {
-                        ФТипыФалов = V83Com.SpreadsheetDocumentFileType.XLSX;
+                        ТипФайла = V83Com.SpreadsheetDocumentFileType.XLSX;
                         RepType = "xlsx";
                     }
                     else
                         switch (TUser.ReportOutputType)
                         {
                             case eReportOutputTypes.HTML5:
-                                ФТипыФалов = V83Com.SpreadsheetDocumentFileType.HTML5;
+                                ТипФайла = V83Com.SpreadsheetDocumentFileType.HTML5;
                                 RepType = "htm";
                                 break;
                             case eReportOutputTypes.PDF:
-                                ФТипыФалов = V83Com.SpreadsheetDocumentFileType.PDF;
+                                ТипФайла = V83Com.SpreadsheetDocumentFileType.PDF;
                                 RepType = "pdf";
                                 break;
                             case eReportOutputTypes.TXT:
-                                ФТипыФалов = V83Com.SpreadsheetDocumentFileType.TXT;
+                                ТипФайла = V83Com.SpreadsheetDocumentFileType.TXT;
                                 RepType = "txt";
                                 break;
                             default:
-                                ФТипыФалов = V83Com.SpreadsheetDocumentFileType.XLSX;
+                                ТипФайла = V83Com.SpreadsheetDocumentFileType.XLSX;
                                 RepType = "xlsx";
                                 break;
                         }
@@ -376,7 +374,7 @@ namespace sybeTec_Classes
                     RepFileName = $"{rep.Name}_{num}.{RepType}";
                     RepFileName2 = $"Report{RepIndex}_{num}.{RepType}";
                     resultfile = Path.GetTempPath() + RepFileName;
-                    TabDoc.Записать(resultfile, ФТипыФалов);
+                    TabDoc.Записать(resultfile, ТипФайла);
 
                     if(BotParams.LogReportsProc)
                     {
@@ -413,7 +411,7 @@ namespace sybeTec_Classes
                     Request.SetParameter("ТекущаяДата", DateTime.Now);
                     Request.SetParameter("ДатаПоследнегоВыполнения", req.ProcParams.ProcDate);
                     for (int i = 0; i < req.ProcParams.ResultArgs.Length; i++)
-                        Request.SetParameter($"пр{i.ToString()}", req.ProcParams.ResultArgs[i]);
+                        Request.SetParameter($"пр{i}", req.ProcParams.ResultArgs[i]);
                     dynamic result = Request.Execute();
                     dynamic selection = result.Select();
                     if (selection.Next())
