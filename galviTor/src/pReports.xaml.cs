@@ -105,7 +105,7 @@ namespace galviTor
 
             string pFilePath;
             string pFileName;
-            string pFilaFullName;
+            string pFileFullName;
 
             if (rep != null)
             {
@@ -114,23 +114,21 @@ namespace galviTor
                 int RepIdx = this.BotParams.ReportsCol.IndexOf(rep);
                 string[] ParamArray = String.Format("RE#{0}#{1}#{2}", RepIdx, System.DateTime.Now.AddDays(-1).ToString("yyyyMMdd"), DateTime.Now.ToString("yyyyMMdd")).Split('#');
 
-                var rrr = clsStat.CreateRep(out pFilePath, out pFileName, out pFilaFullName, rep, ParamArray, this.BotParams.UsersCol.FirstOrDefault(u => u.id == this.BotParams.TestUserID), RepIdx, out pError, this.BotParams);
+                var Result = clsStat.CreateRep(out pFilePath, out pFileName, out pFileFullName, rep, ParamArray, this.BotParams.UsersCol.FirstOrDefault(u => u.id == this.BotParams.TestUserID), RepIdx, out pError, this.BotParams);
 
-                string ss = "";
-                string ss2 = "";
+                string State = "";
 
-                if (rrr)
+                if (Result)
                 {
-                    ss = "сформирован";
-                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(pFilaFullName));
+                    State = "сформирован";
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(pFileFullName));
                 }
                 else
                 {
-                    ss = "НЕ сформирован";
-                    ss2 = pError;
+                    State = "НЕ сформирован";
                 }
 
-                System.Windows.MessageBox.Show(string.Format("Отчет {0} {1}{2}{3}", rep.Name, ss, System.Environment.NewLine, ss2), "Тест");
+                System.Windows.MessageBox.Show(string.Format("Отчет {0} {1}{2}{3}", rep.Name, State, System.Environment.NewLine, pError), "Тест");
 
             }
 

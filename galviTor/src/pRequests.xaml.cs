@@ -39,7 +39,7 @@ namespace galviTor
 
         private void miRequestCreate_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            this.BotParams.RequestsCol.Add(new cReq { Name = "Новая выборка", Roles = "", ResultTemplate = "", EmptyResultTemplate = "", QueryText = "select 1" }); ;
+            this.BotParams.RequestsCol.Add(new cReq { Name = "Новая выборка", Roles = "", ResultTemplate = "", EmptyResultTemplate = "", QueryText = "select 1" });
         }
 
         private void Hyperlink_RequestNavigate(object sender, System.Windows.Navigation.RequestNavigateEventArgs e)
@@ -80,26 +80,26 @@ namespace galviTor
         {
 
             cReq req = (cReq)this.lbRequests.SelectedItem;
-            object[] resr = null;
+            object[] Vals = null;
             bool pIsEmpty = false;
-            bool r = false;
+            bool Result = false;
             string pError = "";
 
             if (req == null) return;
 
             if (req.InfoBase?.IBType == eIBTypes.logdb)
             {
-                r = clsStat.ProcessRequestToLGD(out resr, req, out pError, out pIsEmpty);
+                Result = clsStat.ProcessRequestToLGD(out Vals, req, out pError, out pIsEmpty);
             }
             else
             {
-                r = clsStat.ProcessRequestTo1CD(out resr, req, out pError, out pIsEmpty);
+                Result = clsStat.ProcessRequestTo1CD(out Vals, req, out pError, out pIsEmpty);
             }
 
-            string ss = "";
+            string State = "";
             var data = "";
 
-            if (r)
+            if (Result)
             {
 
                 try
@@ -115,25 +115,25 @@ namespace galviTor
                     else
                     {
                         req.ProcParams.ProcDate = System.DateTime.Now;
-                        req.ProcParams.ResultArgs = resr;
-                        clsStat.Serialize(req.ProcParams, string.Format("{0}ProcParams\\{1}", this.BotParams.ParamsPath, req.UID.ToString()));
-                        data = string.Format(req.ResultTemplate, resr); ;
+                        req.ProcParams.ResultArgs = Vals;
+                        clsStat.Serialize(req.ProcParams, string.Format("{0}ProcParams\\{1}", this.BotParams.ParamsPath, req.UID));
+                        data = string.Format(req.ResultTemplate, Vals);
                     }
                 }
                 catch (FormatException ex)
                 {
-                    ss = "НЕ выполнена";
+                    State = "НЕ выполнена";
                     data = ex.Message;
                 }
 
             }
             else
             {
-                ss = "НЕ выполнена";
+                State = "НЕ выполнена";
                 data = pError;
             }
 
-            System.Windows.MessageBox.Show(string.Format("Выборка {0} {1}{2}{3}", req.Name, ss, System.Environment.NewLine, data), "Тест");
+            System.Windows.MessageBox.Show(string.Format("Выборка {0} {1}{2}{3}", req.Name, State, System.Environment.NewLine, data), "Тест");
 
         }
 
