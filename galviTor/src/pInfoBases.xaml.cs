@@ -59,8 +59,8 @@ namespace galviTor
             var result = MessageBoxResult.No;
             if (BotParams.InfoBasesCol.Count != 0 )
             {
-                result = MessageBox.Show(String.Format(
-                    "Список баз не пуст, базы загруженные из файла ibases.v8i будут обновлены. Продолжить заполнение"),
+                result = MessageBox.Show(
+                    "Список баз не пуст, базы загруженные из файла ibases.v8i будут обновлены. Продолжить заполнение",
                     "Заполнение информационных баз",
                     MessageBoxButton.YesNo,
                     MessageBoxImage.Question);
@@ -98,32 +98,32 @@ namespace galviTor
                         MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return;
                 }
-                string[] Param = File.ReadAllText(FilePath).Remove(0, 1).Split('[');
-                foreach (string P1 in Param)
+                string[] Sections = File.ReadAllText(FilePath).Remove(0, 1).Split('[');
+                foreach (string Section in Sections)
                 {
-                    int i = P1.IndexOf("]");
-                    string Name = P1.Substring(0, i);
+                    int i = Section.IndexOf("]");
+                    string Name = Section.Substring(0, i);
 
                     string s;
                     int l1, l2, i1;
                     s = "Connect=";
-                    l1 = P1.IndexOf(s);
-                    if (l1 != -1 && !P1.Contains("Connect=ws"))
+                    l1 = Section.IndexOf(s);
+                    if (l1 != -1 && !Section.Contains("Connect=ws"))
                     {
-                        i1 = P1.IndexOf('\r', l1 + s.Length);
+                        i1 = Section.IndexOf('\r', l1 + s.Length);
                         l2 = l1 + s.Length;
-                        string Connect = P1.Substring(l2, i1 - l2);
+                        string Connect = Section.Substring(l2, i1 - l2);
                         s = "ID=";
-                        l1 = P1.IndexOf(s);
-                        i1 = P1.IndexOf('\r', l1 + s.Length);
+                        l1 = Section.IndexOf(s);
+                        i1 = Section.IndexOf('\r', l1 + s.Length);
                         l2 = l1 + s.Length;
-                        string StrUID = P1.Substring(l2, i1 - l2);
+                        string StrUID = Section.Substring(l2, i1 - l2);
                         Guid uid = new Guid(StrUID);
-                        cInfoBase InfoBase1 = BotParams.InfoBasesCol.FirstOrDefault(i2 => i2.UID == uid);
+                        cInfoBase InfoBase = BotParams.InfoBasesCol.FirstOrDefault(ib => ib.UID == uid);
 
-                        if (InfoBase1 == null)
+                        if (InfoBase == null)
                         {
-                            InfoBase1 = new cInfoBase()
+                            InfoBase = new cInfoBase()
                                         {
                                             Descr = "",
                                             LocalPath = "",
@@ -131,19 +131,19 @@ namespace galviTor
                                             Pwd = ""
                                         };
 
-                            InfoBase1.UID = uid;
-                            BotParams.InfoBasesCol.Add(InfoBase1);
+                            InfoBase.UID = uid;
+                            BotParams.InfoBasesCol.Add(InfoBase);
                         }
 
                         if (Connect.StartsWith("File="))
                         {
-                            InfoBase1.LocalPath = Connect.Substring(6, Connect.Length - 8);
+                            InfoBase.LocalPath = Connect.Substring(6, Connect.Length - 8);
                         }
                         else if (Connect.StartsWith("Srvr="))
                         {
                             int j = Connect.IndexOf(';');
-                            InfoBase1.SrvName = Connect.Substring(6, j - 7);
-                            InfoBase1.IBName = Connect.Substring(j + ("Ref=").Length + 2,
+                            InfoBase.SrvName = Connect.Substring(6, j - 7);
+                            InfoBase.IBName = Connect.Substring(j + ("Ref=").Length + 2,
                                                                         Connect.Length - j - ("Ref=").Length - 4);
                         }
                         else
@@ -151,27 +151,27 @@ namespace galviTor
                             continue;
                         }
 
-                        InfoBase1.Name = Name;
+                        InfoBase.Name = Name;
 
-                        InfoBase1.UID = uid;
-                        if (InfoBase1.LocalPath != "")
+                        InfoBase.UID = uid;
+                        if (InfoBase.LocalPath != "")
                         {
-                            InfoBase1.IBType = eIBTypes.local;
+                            InfoBase.IBType = eIBTypes.local;
                         }
                         else
                         {
-                            InfoBase1.IBType = eIBTypes.server;
+                            InfoBase.IBType = eIBTypes.server;
                         }
 
-                        if (P1.Contains("Version=8.2"))
+                        if (Section.Contains("Version=8.2"))
                         {
-                            InfoBase1.AddInName = "V82.COMConnector";
-                            InfoBase1.Version = eVersions.V82;
+                            InfoBase.AddInName = "V82.COMConnector";
+                            InfoBase.Version = eVersions.V82;
                         }
                         else
                         {
-                            InfoBase1.AddInName = "V83.COMConnector";
-                            InfoBase1.Version = eVersions.V83;
+                            InfoBase.AddInName = "V83.COMConnector";
+                            InfoBase.Version = eVersions.V83;
                         }
 
                     }
@@ -184,7 +184,7 @@ namespace galviTor
             var InfoBase = (cInfoBase)lbInfoBases.SelectedItem;
             if(InfoBase == null){ return; }
             object oCom = clsStat.GetComConnection(InfoBase);
-            if (oCom as string != null)
+            if (oCom is string)
             {
                 System.Windows.MessageBox.Show(String.Format("Соединение с ИБ {0} НЕ ВПОЛНЕНО", 
                                                InfoBase.Name),
@@ -202,7 +202,7 @@ namespace galviTor
             }
         }
 
-        private void tbInfoBasePwd_PasswordChanged(object sender, RoutedEventArgs e)
+        private void pbInfoBasePwd_PasswordChanged(object sender, RoutedEventArgs e)
         {
           if(lbInfoBases.SelectedItem == null){ return; }
           (lbInfoBases.SelectedItem as cInfoBase).Pwd = pbInfoBasePwd.Password;

@@ -67,7 +67,7 @@ namespace galviTor
 
         }
 
-        private void cbTaskActionRep_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void cbTaskAction_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
 
             cTask pTask = (cTask)this.lbTasks.SelectedItem;

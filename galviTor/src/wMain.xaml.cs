@@ -21,7 +21,7 @@ namespace galviTor
         {
             InitializeComponent();
 
-            BotParams = sybeTec_Classes.clsStat.InitBotParams(Settings.Default.BotParamsPath);
+            BotParams = clsStat.InitBotParams(Settings.Default.BotParamsPath);
           
             this.DataContext = BotParams;
 
@@ -43,7 +43,7 @@ namespace galviTor
         private void PrepareParams()
         {
             if (BotParams.InfoBasesCol.Count == 0
-                && MessageBox.Show(String.Format("Список баз пуст. Заполнить из файла ibases?"),
+                && MessageBox.Show("Список баз пуст. Заполнить из файла ibases?",
                     "Начало", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                 {
                     (frameInfoBases.Content as pInfoBases).FillInfoBases();
@@ -77,7 +77,7 @@ namespace galviTor
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
             clsStat.PrepareToSaveParams(BotParams);
-            cStat.Serialize(BotParams, Path.Combine(Settings.Default.BotParamsPath, @"BotParams.cfg"));
+            cStat.Serialize(BotParams, Path.Combine(Settings.Default.BotParamsPath, clsStat.ParamsFileName));
         }
 
         private void btnMail_Click(object sender, RoutedEventArgs e)
@@ -89,7 +89,7 @@ namespace galviTor
 
         private void btnSite_Click(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.Process.Start(String.Format("http://robot-helper.example", ""));
+            System.Diagnostics.Process.Start("http://robot-helper.example");
         }
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
