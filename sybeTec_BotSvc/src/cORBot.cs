@@ -184,7 +184,7 @@ namespace sybeTec_BotSvc
             msg.Text = message.Text ?? String.Empty;
             msg.User = GetUser(user);
 
-            if (msg.User == null || msg.User?.Roles == String.Empty)
+            if (msg.User == null || msg.User.Roles == String.Empty)
             {
                 Bot.SendTextMessageAsync(msg.ChatId, "🔒 Доступ запрещен!");
                 clsStat.AddLog(string.Format("Доступ владельцу чата {0} запрещен!", msg.ChatId), true);
